@@ -35,4 +35,15 @@ public partial class GameManager
 
         SetSlotsPositions();
     }
+
+    /// <summary>
+    /// 游戏结束后，在屏幕中央显示结果。
+    /// </summary>
+    public virtual void OnGUI ()
+    {
+        if (GameOverTimer > 0)
+        {
+            GUI.Label(new Rect(DefaultResolution.x / 2 - 100, DefaultResolution.y / 2 - 25, 200, 50), GameOverMsg);
+        }
+    }
 }

@@ -803,7 +803,7 @@ public partial class GameManager : UnityEngine.MonoBehaviour
 
             }
 
-            else
+            if (Seconds == 60)
 
             {
 
