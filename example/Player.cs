@@ -51,7 +51,6 @@ public class Player
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string command = words.Length > 0 ? words[0] : "";
-        List<GameObject> slots = Slots();
         int columns = Scene.Manager.BlocksPerRow;
         if (command == "quit")
         {
@@ -75,9 +74,9 @@ public class Player
             }
         }
         else if (command == "click" && words.Length == 3 && int.TryParse(words[1], out int row) == true && int.TryParse(words[2], out int column) == true
-            && row >= 1 && row <= slots.Count / columns && column >= 1 && column <= columns)
+            && row >= 1 && row <= Scene.Manager.Rows && column >= 1 && column <= columns)
         {
-            GameObject slot = slots[(row - 1) * columns + column - 1];
+            GameObject slot = Slots()[(row - 1) * columns + column - 1];
             Input.mousePosition = Scene.Canvas.transform.localPosition + slot.transform.localPosition;
             Press(slot);
         }
