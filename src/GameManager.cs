@@ -1783,9 +1783,13 @@ public partial class GameManager : UnityEngine.MonoBehaviour
             UsedPowerUPs = 0;
         }
 
-        // Stops the background music along with any one-shot sounds. The game-over sounds below
-        // still play as new one-shots.
+        // Stops any one-shot sounds, and the background music with them, which starts again when
+        // music is on. The game-over sounds below still play as new one-shots.
         GetComponent<AudioSource>().Stop();
+        if (IsMusicON == true)
+        {
+            GetComponent<AudioSource>().Play();
+        }
         MenuID = 1;
         UpdateMenu();
         IsRunning = false;
@@ -1856,7 +1860,7 @@ public partial class GameManager : UnityEngine.MonoBehaviour
         }
 
         Speed.CurrentValue = Speed.Default;
-        Speed.CountDown = Speed.CountDown + Speed.CurrentValue;
+        Speed.CountDown = Speed.CurrentValue;
         AddedRows = 0;
         RowsToChangeSpeed = 0;
         NewHighScore = false;
@@ -1967,8 +1971,13 @@ public partial class GameManager : UnityEngine.MonoBehaviour
             {
                 SpeedTimer = 10;
                 Speed.CountDown = 11;
-                // Stopping the AudioSource also stops the background music.
+                // Stopping the AudioSource also stops the background music, so it starts again
+                // when music is on.
                 GetComponent<AudioSource>().Stop();
+                if (IsMusicON == true)
+                {
+                    GetComponent<AudioSource>().Play();
+                }
                 PlaySound(PowerUP[powerUpIndex].Sound);
             }
         }
@@ -1981,7 +1990,7 @@ public partial class GameManager : UnityEngine.MonoBehaviour
     {
         // Every effect goes through this method, so turning sound off mutes all one-shot clips.
         // Music uses the same AudioSource but is started directly.
-        if (IsSoundON == true)
+        if (IsSoundON == true && Sound != null)
         {
             GetComponent<AudioSource>().PlayOneShot(Sound);
         }
@@ -2041,6 +2050,8 @@ public partial class GameManager : UnityEngine.MonoBehaviour
         // clears in CheckFoundBlocks record TotalScore only in endless mode.
         Slot[slotIndex].IsTaken = false;
         Slot[slotIndex].Name = "None";
+        Slot[slotIndex].PowerUPName = "None";
+        Slot[slotIndex].PowerUPSlot.gameObject.SetActive(false);
         Score.Value = Score.Value + Score.ScorePerBlock;
         PlayerPrefs.SetInt("TotalScore", PlayerPrefs.GetInt("TotalScore") + Score.ScorePerBlock);
         SetBlockAlpha(slotIndex, 0);

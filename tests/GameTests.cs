@@ -158,11 +158,14 @@ public class GameTests
             GameManager game = player.Scene.Manager;
             Arrange(player, "YGBYGBYGBY", "GBYGBYGBYR", "BYGBYGBYGB", "RRRYGBYGBY");
             game.Slot[90].PowerUPName = power.Key;
+            game.Slot[95].PowerUPName = "Paint";
+            game.Slot[95].PowerUPSlot.gameObject.SetActive(true);
             string[] before = game.Slot.Select(slot => slot.Name).ToArray();
 
             player.Command("click 10 1");
 
             Assert.Equal(power.Value, game.Slot.Count(slot => slot.IsTaken == true));
+            Assert.DoesNotContain(game.Slot, slot => slot.IsTaken == false && (slot.PowerUPName != "None" || slot.PowerUPSlot.gameObject.activeSelf == true));
             if (power.Key == "Paint")
             {
                 Assert.DoesNotContain(game.Slot, slot => slot.IsTaken == true && slot.Name == "Red");
@@ -174,6 +177,10 @@ public class GameTests
             if (power.Key == "Clock")
             {
                 Assert.False(game.Speed.Change);
+                Arrange(player, "RRRYGBYGBY");
+                game.Slot[90].PowerUPName = power.Key;
+                player.Command("click 10 1");
+                Assert.True(player.Scene.Audio.isPlaying);
                 player.Command("wait 10");
                 Assert.Equal(0, game.AddedRows);
             }
@@ -190,6 +197,7 @@ public class GameTests
         Assert.True(player.Scene.MenuPanel.activeSelf);
         Assert.Equal("Start", player.Scene.StartGameText.text);
         Assert.Contains("Game Over: \nYou stopped!", GUI.Labels);
+        Assert.True(player.Scene.Audio.isPlaying);
     }
 
     [Fact]
