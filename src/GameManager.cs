@@ -1873,8 +1873,6 @@ public partial class GameManager : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void ApplyPower (int powerUpIndex)
     {
-        PowerUPVars power = PowerUP[powerUpIndex];
-
         // The power flags are independent. One power-up can clear, recolour and slow at the same
         // time if it has several set.
         PowerUP[powerUpIndex].Amount = PowerUP[powerUpIndex].Amount - 1;
