@@ -1145,8 +1145,8 @@ public partial class GameManager : UnityEngine.MonoBehaviour
             IsTimerON = true;
         }
 
-        // The countdown starts from 3.5, so it shows 4, 3, 2, 1 as it rounds. It shows "Go!!" once
-        // the value rounds to 0.
+        // The countdown starts from 3.5, and a frame's time is taken off before it rounds, so it
+        // shows 3, 2, 1. It shows "Go!!" once the value rounds to 0.
         if (CountDown > 0)
         {
             // The rounded value is compared as text, so "Go!!" appears only when it prints exactly
