@@ -1795,7 +1795,6 @@ public partial class GameManager : UnityEngine.MonoBehaviour
         IsRunning = false;
 
         Speed.CurrentValue = Speed.Default;
-        Speed.CountDown = Speed.CountDown + Speed.CurrentValue;
         AddedRows = 0;
         RowsToChangeSpeed = 0;
 
